@@ -224,6 +224,7 @@ public class GameManager : MonoBehaviour
         int soundsEnabled = PlayerPrefs.GetInt("SoundsEnabled");
         int musicsEnabled = PlayerPrefs.GetInt("MusicsEnabled");
         groupMenu.transform.Find("SoundButton").GetComponent<Image>().sprite = soundsEnabled == 1 ? soundOn : soundOff;
+        groupMenu.transform.Find("MusicButton").GetComponent<Image>().sprite = musicsEnabled == 1 ? musicOn : musicOff;
 
         unlockButton = groupCustomization.transform.Find("WatchAds/UnlockButton").GetComponent<Button>();
         cancelCustomizationButton = groupCustomization.transform.Find("CancelCustomizationButton").GetComponent<Button>();

@@ -24,7 +24,7 @@ public class SoundManager : MonoBehaviour {
 
     public void PlaySound(SoundType soundType)
     {
-        if (soundType == SoundType.BUTTON)
+        if (soundType == SoundType.BUTTON_CLICK)
             soundPlayer.PlayOneShot(buttonClick);
         else if (soundType == SoundType.JUMP)
             PlayRandom(jumps);
