@@ -152,7 +152,7 @@ public static class GameScene
     private static SpriteRenderer CreateLaser(GameObject floatingText)
     {
         GameObject laserObject = new GameObject("Laser");
-        laserObject.transform.position = new Vector3(0, 1, 0);
+        laserObject.transform.position = new Vector3(0, 2, 0);
         SpriteRenderer laserSprite = laserObject.AddComponent<SpriteRenderer>();
         laserObject.AddComponent<Laser>().floatingText = floatingText;
         laserObject.AddComponent<BoxCollider2D>().size = new Vector2(12, 0.2f);
@@ -183,7 +183,7 @@ public static class GameScene
     }
 
     /// <summary>
-    /// The platform is placed turned by 90 degrees; its laser hangs 4 below it, level with the
+    /// The platform is placed turned by 90 degrees; its laser hangs 3 below it, level with the
     /// laser's start.
     /// </summary>
     private static GameObject CreateTrueFalsePlatform(string name)
@@ -192,7 +192,7 @@ public static class GameScene
         platform.AddComponent<Animator>();
         platform.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
         GameObject laser = At(platform, "TrueFalseLaser/Sprite");
-        laser.transform.parent.localPosition = new Vector3(-4, 0, 0);
+        laser.transform.parent.localPosition = new Vector3(-3, 0, 0);
         laser.AddComponent<SpriteRenderer>();
         laser.AddComponent<BoxCollider2D>().size = new Vector2(2, 0.2f);
         return platform;

@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using TMPro;
 using UnityEngine;
@@ -22,7 +23,7 @@ public static class TestGame
         GameScene.Register();
         Engine.LoadScene(GameScene.NAME);
         Engine.Frame();
-        return Object.FindObjectOfType<GameManager>();
+        return UnityEngine.Object.FindObjectOfType<GameManager>();
     }
 
     /// <summary>
@@ -36,6 +37,18 @@ public static class TestGame
     public static string Text(string path)
     {
         return GameObject.Find(path).GetComponent<TMP_Text>().text;
+    }
+
+    /// <summary>
+    /// Frames pass until the condition holds.
+    /// </summary>
+    public static void Until(Func<bool> condition, int maxFrames = 6000)
+    {
+        for (int i = 0; !condition(); i++)
+        {
+            Assert.True(i < maxFrames, "still waiting after " + maxFrames + " frames");
+            Engine.Frame();
+        }
     }
 
     // Types the answer on the digit pad.
