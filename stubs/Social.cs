@@ -7,11 +7,8 @@ namespace UnityEngine.SocialPlatforms
 {
     public class LocalUser
     {
-        public bool authenticated { get; private set; }
-
         public void Authenticate(Action<bool> callback)
         {
-            authenticated = true;
             callback(true);
         }
     }

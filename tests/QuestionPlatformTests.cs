@@ -27,9 +27,17 @@ public class QuestionPlatformTests
 
         Type(box.GetAnswer());
 
-        Assert.True(gameManager.GetScore() > 0);
-        Assert.Equal("+" + gameManager.GetScore(), box.transform.Find("Text").GetComponent<TextMeshPro>().text);
+        int score = gameManager.GetScore();
+        Assert.True(score > 0);
+        Assert.Equal("+" + score, box.transform.Find("Text").GetComponent<TextMeshPro>().text);
         Assert.Equal(1, gameManager.GetCorrectAnswersSpree());
+
+        // The next box adds the spree times the difficulty.
+        Do("frames 360");
+        QuestionPlatform next = Object.FindObjectsOfType<QuestionPlatform>().Single(platform => platform != box);
+        Type(next.GetAnswer());
+        Assert.Equal(score + (next.GetAnswer() == 0 ? 1 : next.GetPoints()) + 8, gameManager.GetScore());
+        Assert.Equal("+" + (gameManager.GetScore() - score), next.transform.Find("Text").GetComponent<TextMeshPro>().text);
     }
 
     [Fact]

@@ -154,11 +154,10 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        private static readonly string[] builtInLayers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-
+        // Only the built-in Default layer is asked for by name.
         public static int NameToLayer(string layerName)
         {
-            return Array.IndexOf(builtInLayers, layerName);
+            return layerName == "Default" ? 0 : -1;
         }
     }
 

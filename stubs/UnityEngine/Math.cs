@@ -30,11 +30,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-
-        public override string ToString()
-        {
-            return $"({x:F2}, {y:F2})";
-        }
     }
 
     public struct Vector3
@@ -73,14 +68,7 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-
-        public override string ToString()
-        {
-            return $"({x:F2}, {y:F2}, {z:F2})";
-        }
     }
 
     public struct Quaternion
@@ -204,11 +192,6 @@ namespace UnityEngine
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
         public static Color red { get { return new Color(1, 0, 0, 1); } }
-
-        public override string ToString()
-        {
-            return $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
-        }
     }
 
     public struct Color32

@@ -114,7 +114,7 @@ namespace UnityEngine
             return found;
         }
 
-        public bool IsChildOf(Transform ancestor)
+        internal bool IsChildOf(Transform ancestor)
         {
             return this == ancestor || parentTransform != null && parentTransform.IsChildOf(ancestor);
         }
