@@ -266,12 +266,15 @@ public static class GameScene
         {
             TextAt(root, score);
         }
+        // The chosen colours are unlocked when the scene loads: no lock and no cancel show.
         foreach (string panel in new[] { "PanelTorso", "PanelHead", "PanelArm1", "PanelArm2", "PanelLeg2", "PanelLeg1" })
         {
-            ImageAt(root, "RobotPanel/" + panel + "/Lock", "lock");
+            ImageAt(root, "RobotPanel/" + panel + "/Lock", "lock").enabled = false;
         }
         ButtonAt(root, "BackButton", "back");
-        ButtonAt(root, "CancelCustomizationButton", "cancel");
+        Button cancel = ButtonAt(root, "CancelCustomizationButton", "cancel");
+        cancel.enabled = false;
+        cancel.GetComponent<Image>().enabled = false;
         ButtonAt(root, "PlayButton", "play");
         ButtonAt(root, "RefreshButton", "refresh");
         ButtonAt(root, "RemoveAdsButton", "remove ads");
@@ -320,9 +323,11 @@ public static class GameScene
         At(parent, path).AddComponent<TextMeshProUGUI>();
     }
 
-    private static void ImageAt(GameObject parent, string path, string spriteName)
+    private static Image ImageAt(GameObject parent, string path, string spriteName)
     {
-        At(parent, path).AddComponent<Image>().sprite = spriteName == null ? null : new Sprite(spriteName);
+        Image image = At(parent, path).AddComponent<Image>();
+        image.sprite = spriteName == null ? null : new Sprite(spriteName);
+        return image;
     }
 
     private static Button ButtonAt(GameObject parent, string path, string spriteName)

@@ -144,6 +144,7 @@ public class GameSceneTests
     {
         Do("ClickCustomizationPanel");
         Assert.Equal(1, gameManager.groupCustomization.alpha);
+        Assert.DoesNotContain(Program.Screen(), line => line.EndsWith("[lock]") || line.Contains("[cancel]"));
 
         Do("ClickRightOrganArrow 0");
         Assert.True(LockShown("PanelTorso"));
