@@ -48,6 +48,7 @@ public static class GameScene
         Button continueButton = ButtonAt(gameManager.groupContinue.gameObject, "ContinueButton", "continue");
         ImageAt(continueButton.gameObject, "AdsIcon", "ads icon");
         gameManager.groupPause = Panel(canvas, "Pause");
+        ButtonAt(gameManager.groupPause.gameObject, "ResumeButton", "resume");
 
         gameManager.boxSummation = Engine.Prefab(() => CreateQuestionPlatform("BoxSummation", 1));
         gameManager.boxSubtraction = Engine.Prefab(() => CreateQuestionPlatform("BoxSubtraction", 1));
