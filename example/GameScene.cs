@@ -214,10 +214,12 @@ public static class GameScene
         TextAt(root, "RobotPanel/Dialogue");
 
         TextAt(root, "GameModes/Title");
-        foreach (string mode in new[] { "ClassicModeButton", "MultipleChoiceButton", "TrueFalseButton" })
+        string[] modes = { "ClassicModeButton", "MultipleChoiceButton", "TrueFalseButton" };
+        string[] modeSprites = { "classic", "multiple choice", "true false" };
+        for (int i = 0; i < modes.Length; i++)
         {
-            ImageAt(root, "GameModes/" + mode, null);
-            TextAt(root, "GameModes/" + mode + "/Explanation");
+            ImageAt(root, "GameModes/" + modes[i], modeSprites[i]);
+            TextAt(root, "GameModes/" + modes[i] + "/Explanation");
         }
 
         TextAt(root, "Operations/Title");

@@ -84,28 +84,34 @@ public static class Program
     }
 
     /// <summary>
-    /// What a player sees: each visible text and each visible image with a sprite, then what
-    /// happened since the last look.
+    /// What a player sees: each visible text, each visible image and sprite with a sprite, then
+    /// what happened since the last look.
     /// </summary>
     public static List<string> Screen()
     {
         List<string> lines = new List<string>();
         foreach (GameObject gameObject in Engine.SceneObjects().Where(Visible))
         {
-            foreach (Behaviour shown in gameObject.GetComponents<Behaviour>())
+            string faded = Alpha(gameObject) < 1 ? " (faded)" : "";
+            foreach (Component shown in gameObject.GetComponents<Component>())
             {
                 if (shown is TMP_Text text && text.enabled && text.text.Length > 0)
                 {
-                    lines.Add(Path(gameObject) + ": " + text.text.Replace("\n", " | "));
+                    lines.Add(Path(gameObject) + ": " + text.text.Replace("\n", " | ") + faded);
                 }
                 else if (shown is Text legacyText && legacyText.enabled && legacyText.text.Length > 0)
                 {
-                    lines.Add(Path(gameObject) + ": " + legacyText.text.Replace("\n", " | "));
+                    lines.Add(Path(gameObject) + ": " + legacyText.text.Replace("\n", " | ") + faded);
                 }
                 else if (shown is Image image && image.enabled && image.sprite != null)
                 {
                     Button button = gameObject.GetComponent<Button>();
-                    lines.Add(Path(gameObject) + ": [" + image.sprite.name + "]" + (button != null && !button.interactable ? " (off)" : ""));
+                    lines.Add(Path(gameObject) + ": [" + image.sprite.name + "]" + (button != null && !button.interactable ? " (off)" : "")
+                        + (image.color.Equals(Color.white) ? "" : " (tinted)") + faded);
+                }
+                else if (shown is SpriteRenderer sprite && sprite.enabled && sprite.sprite != null)
+                {
+                    lines.Add(Path(gameObject) + ": [" + sprite.sprite.name + "]" + faded);
                 }
             }
         }
@@ -123,15 +129,22 @@ public static class Program
     // Active, and every canvas group above it lets it show.
     private static bool Visible(GameObject gameObject)
     {
+        return Alpha(gameObject) > 0 && gameObject.activeInHierarchy;
+    }
+
+    // The lowest alpha of the canvas groups above it; 1 when there are none.
+    private static float Alpha(GameObject gameObject)
+    {
+        float alpha = 1;
         for (Transform node = gameObject.transform; node != null; node = node.parent)
         {
             CanvasGroup group = node.GetComponent<CanvasGroup>();
-            if (group != null && group.alpha <= 0)
+            if (group != null)
             {
-                return false;
+                alpha = Math.Min(alpha, group.alpha);
             }
         }
-        return gameObject.activeInHierarchy;
+        return alpha;
     }
 
     private static string Path(GameObject gameObject)

@@ -242,6 +242,24 @@ public class GameSceneTests
         Assert.Equal("Last Score:\n" + score, Text("Canvas/Menu/LastScore"));
     }
 
+    [Fact]
+    public void ASkippableAdShowsAtARoundStartAfterNinetySecondsUnlessAdsWereRemoved()
+    {
+        Do("ClickStart");
+        Assert.DoesNotContain("ad: video", Engine.Events);
+
+        Start();
+        Do("frames 5460");
+        Do("ClickStart");
+        Assert.Contains("ad: video", Engine.Events);
+
+        Start();
+        PlayerPrefs.SetInt("AdsRemoved", 1);
+        Do("frames 5460");
+        Do("ClickStart");
+        Assert.DoesNotContain("ad: video", Engine.Events);
+    }
+
     [Theory]
     [InlineData(0)]
     [InlineData(1)]

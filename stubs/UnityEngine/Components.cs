@@ -1,6 +1,6 @@
 // Stand-in for Unity's built-in components: camera, renderers and their assets, text mesh,
 // particles, animator, audio, canvas group and the 2D physics parts (physics-lite: see Engine).
-// Renderers, particles and the animator only hold their state.
+// Renderers and particles only hold their state; the animator reports triggers and states.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -130,12 +130,15 @@ namespace UnityEngine
             integers[name] = value;
         }
 
+        // Triggers and states only show among the events: no clip moves anything.
         public void SetTrigger(string name)
         {
+            Engine.Events.Add("animation: " + gameObject.name + " " + name);
         }
 
         public void Play(string stateName)
         {
+            Engine.Events.Add("animation: " + gameObject.name + " " + stateName);
         }
     }
 
