@@ -740,6 +740,7 @@ public class GameManager : MonoBehaviour
                         IncreaseCorrectAnswerSpree();
                         scoreText.text = parser.GetMenuElements()[12] + ":\n" + currentScore.ToString();
                         DeletePlatformFromList(questionPlatforms[i]);
+                        i--;
                         answerText.text = string.Empty;
                     }
                 }

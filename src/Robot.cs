@@ -384,13 +384,14 @@ public class Robot : MonoBehaviour {
 
 	void KeepBodyStraight()
     {
-		// eulerAngles.z is always in [0, 360), so the first test never holds. Only angles above 75
-		// degrees stop the spin.
-		if (transform.eulerAngles.z < -75f)
+		// eulerAngles.z is always in [0, 360), so it is read as a tilt in (-180, 180]. A tilt past 75
+		// degrees either way stops the spin.
+		float tilt = transform.eulerAngles.z > 180f ? transform.eulerAngles.z - 360f : transform.eulerAngles.z;
+		if (tilt < -75f)
         {
 			body.angularVelocity = 0f;
         }
-		else if (transform.eulerAngles.z > 75f)
+		else if (tilt > 75f)
         {
 			body.angularVelocity = 0f;
         }
