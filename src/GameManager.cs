@@ -815,7 +815,7 @@ public class GameManager : MonoBehaviour
                 // A wrong choice moves the laser closer by 1.25, resets the spree and restores
                 // normal speed.
                 laserSprite.GetComponent<Laser>().ChangeMoveDistanceBy(1.25f); ;
-                ResetCorreectAnswerSpree(true);
+                ResetCorrectAnswerSpree(true);
 
                 soundManager.PlaySound(SoundType.WRONG);
             }
@@ -873,7 +873,7 @@ public class GameManager : MonoBehaviour
                         robot.SetTarget(platformFalse.transform, left);
                     }
                     laserSprite.GetComponent<Laser>().ChangeMoveDistanceBy(1); ;
-                    ResetCorreectAnswerSpree(true);
+                    ResetCorrectAnswerSpree(true);
 
                     soundManager.PlaySound(SoundType.WRONG);
                 }
@@ -916,7 +916,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void ResetCorreectAnswerSpree(bool changePitch)
+    public void ResetCorrectAnswerSpree(bool changePitch)
     {
         correctAnswerSpree = 0;
         correctAnswerSpreeForAchievements = 0;
@@ -1517,7 +1517,7 @@ public class GameManager : MonoBehaviour
 
         SetLastScore(gameMode, currentScore);
 
-        ResetCorreectAnswerSpree(true);
+        ResetCorrectAnswerSpree(true);
 
         SceneManager.LoadScene("Game");
     }

@@ -450,7 +450,7 @@ public class Robot : MonoBehaviour {
             }
             soundManager.PlaySound(SoundType.BURN);
 			soundManager.SetPitch(0.95f);
-            gameManager.ResetCorreectAnswerSpree(false);
+            gameManager.ResetCorrectAnswerSpree(false);
         }
     }
 
