@@ -710,7 +710,7 @@ public class GameManager : MonoBehaviour
         {
             // Input of 10 or more characters is discarded. This means int.Parse only ever sees up
             // to 9 digits, which always fits in an int (maximum 2147483647).
-            if (answerText.text.Length >= NUMBER_OF_ROBOT_COLOR_SETS)
+            if (answerText.text.Length >= 10)
             {
                 answerText.text = string.Empty;
             }
@@ -905,11 +905,11 @@ public class GameManager : MonoBehaviour
         if (correctAnswerSpree > 2)
         {
             // Every third spree step (3, 6, 9, 12, 15) sets pitch and time scale to 1 + spree ×
-            // 0.5 / 15. Spree 3 gives 1.1 and spree 15 gives 1.5, so the largest increase matches
-            // MAX_SOUND_PITCH_INCREASE.
+            // MAX_SOUND_PITCH_INCREASE / MAX_NUMBER_OF_CORRECT_SPREE. Spree 3 gives 1.1 and spree 15
+            // gives 1.5.
             if (correctAnswerSpree % 3 == 0)
             {
-                float newPitch = (1 + correctAnswerSpree * 0.5f / 15);
+                float newPitch = (1 + correctAnswerSpree * MAX_SOUND_PITCH_INCREASE / MAX_NUMBER_OF_CORRECT_SPREE);
                 soundManager.SetPitch(newPitch);
                 Time.timeScale = newPitch;
             }
@@ -1033,7 +1033,7 @@ public class GameManager : MonoBehaviour
             unlockButton.interactable = totalScore >= score;
         }
         TextMeshProUGUI explanationTitle = groupCustomization.transform.Find("WatchAds/AdsExplanation").GetComponent<TextMeshProUGUI>();
-        explanationTitle.text = parser.GetMenuElements()[NUMBER_OF_ROBOT_COLOR_SETS];
+        explanationTitle.text = parser.GetMenuElements()[10];
         int newStars = PlayerPrefs.GetInt("NewColorPoint");
         explanationTitle.text = explanationTitle.text.Replace("*", newStars.ToString());
         soundManager.PlaySound(SoundType.BUTTON_CLICK);
@@ -1610,15 +1610,13 @@ public class GameManager : MonoBehaviour
         robotCustomizationTitle.text = elements[9];
 
         TextMeshProUGUI adsTitle = groupCustomization.transform.Find("WatchAds/AdsExplanation").GetComponent<TextMeshProUGUI>();
-        // The menu element index reuses the constant's value (10). Its "*" placeholder is replaced
-        // with the current unlock threshold.
-        adsTitle.text = elements[NUMBER_OF_ROBOT_COLOR_SETS];
+        // Its "*" placeholder is replaced with the current unlock threshold.
+        adsTitle.text = elements[10];
         int newStars = PlayerPrefs.GetInt("NewColorPoint");
         adsTitle.text = adsTitle.text.Replace("*", newStars.ToString());
 
         TextMeshProUGUI adsRemoveTitle = groupCustomization.transform.Find("RemoveAdsButton/Explanation").GetComponent<TextMeshProUGUI>();
-        // The element index reuses NUMBER_OF_LANGUAGES as a number (11).
-        adsRemoveTitle.text = elements[NUMBER_OF_LANGUAGES];
+        adsRemoveTitle.text = elements[11];
 
         TextMeshProUGUI languageButtonText = groupMenu.transform.Find("LanguageButton").GetComponent<TextMeshProUGUI>();
         languageButtonText.text = parser.GetLanguageNames()[language];

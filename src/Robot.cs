@@ -83,7 +83,7 @@ public class Robot : MonoBehaviour {
     void Awake()
     {
         arms = new Transform[4];
-        allSpriteSets = new Sprite[10][];
+        allSpriteSets = new Sprite[GameManager.NUMBER_OF_ROBOT_COLOR_SETS][];
         allSpriteSets[0] = robot1;
         allSpriteSets[1] = robot2;
         allSpriteSets[2] = robot3;
