@@ -262,7 +262,7 @@ public class GameManager : MonoBehaviour
         Camera.main.orthographicSize = 5;
         // The screen height-to-width ratio is greater than 2 on tall screens, for example
         // 2400/1080 ≈ 2.22. Those screens get a different canvas match value.
-        float ratio = (float)Screen.height / (float)Screen.width;
+        float ratio = (float)Screen.height / Screen.width;
 
         if (ratio > 2)
         {
@@ -297,8 +297,6 @@ public class GameManager : MonoBehaviour
 
     private void SetHighScore(GameMode gameMode, int score)
     {
-        int highScore = 0;
-
         if (gameMode == GameMode.CLASSIC)
         {
             PlayerPrefs.SetInt("HighScoreClassic", score);
@@ -375,12 +373,12 @@ public class GameManager : MonoBehaviour
             float xOffset = 2.35f;
             // The prefab fields are replaced by their spawned instances. Later code uses
             // platformTrue and platformFalse as the live scene objects.
-            platformTrue = Instantiate(platformTrue, new Vector3(-xOffset, 5, 0), Quaternion.Euler(0, 0, 90)).gameObject;
-            platformFalse = Instantiate(platformFalse, new Vector3(xOffset, 5, 0), Quaternion.Euler(0, 0, 90)).gameObject;
+            platformTrue = Instantiate(platformTrue, new Vector3(-xOffset, 5, 0), Quaternion.Euler(0, 0, 90));
+            platformFalse = Instantiate(platformFalse, new Vector3(xOffset, 5, 0), Quaternion.Euler(0, 0, 90));
 
             robot.SetTarget(platformTrue.transform, true);
 
-            float ratio = (float)Screen.height / (float)Screen.width;
+            float ratio = (float)Screen.height / Screen.width;
 
             if (ratio > 2)
             {
@@ -603,7 +601,7 @@ public class GameManager : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            RaycastHit2D hit = Physics2D.Raycast((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+            RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
             if (hit.collider != null)
             {
                 string pressedButtonText = hit.collider.gameObject.transform.Find("Text").GetComponent<TextMeshPro>().text;
@@ -814,7 +812,7 @@ public class GameManager : MonoBehaviour
                 onlyPlatform.AskAgain();
                 // A wrong choice moves the laser closer by 1.25, resets the spree and restores
                 // normal speed.
-                laserSprite.GetComponent<Laser>().ChangeMoveDistanceBy(1.25f); ;
+                laserSprite.GetComponent<Laser>().ChangeMoveDistanceBy(1.25f);
                 ResetCorrectAnswerSpree(true);
 
                 soundManager.PlaySound(SoundType.WRONG);
@@ -872,7 +870,7 @@ public class GameManager : MonoBehaviour
                         platformFalse.GetComponent<Animator>().SetTrigger("ComeLaser");
                         robot.SetTarget(platformFalse.transform, left);
                     }
-                    laserSprite.GetComponent<Laser>().ChangeMoveDistanceBy(1); ;
+                    laserSprite.GetComponent<Laser>().ChangeMoveDistanceBy(1);
                     ResetCorrectAnswerSpree(true);
 
                     soundManager.PlaySound(SoundType.WRONG);
@@ -1511,7 +1509,6 @@ public class GameManager : MonoBehaviour
         if (currentScore > highScore)
         {
             SetHighScore(gameMode, currentScore);
-            highScore = GetHighScore(gameMode);
             PlayerPrefs.Save();
         }
 

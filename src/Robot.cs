@@ -701,8 +701,7 @@ public class Robot : MonoBehaviour {
             Material[] materials = new Material[1];
             // Reading .materials returns instanced copies, so setting the texture changes only
             // this rope's material.
-            Material mat = lineRenderers[0].materials[0];
-            materials[0] = mat;
+            materials[0] = lineRenderers[0].materials[0];
             materials[0].SetTexture("_MainTex", allSpriteSets[colorIndex][3].texture);
             lineRenderers[0].materials = materials;
         }
@@ -711,8 +710,7 @@ public class Robot : MonoBehaviour {
             spriteRenderers[3].sprite = allSpriteSets[colorIndex][2];
             blurEffect.SetSprite((int)organ, allSpriteSets[colorIndex][2]);
             Material[] materials = new Material[1];
-            Material mat = lineRenderers[1].materials[0];
-            materials[0] = mat;
+            materials[0] = lineRenderers[1].materials[0];
             materials[0].SetTexture("_MainTex", allSpriteSets[colorIndex][3].texture);
             lineRenderers[1].materials = materials;
         }
@@ -721,8 +719,7 @@ public class Robot : MonoBehaviour {
             spriteRenderers[4].sprite = allSpriteSets[colorIndex][2];
             blurEffect.SetSprite((int)organ, allSpriteSets[colorIndex][2]);
             Material[] materials = new Material[1];
-            Material mat = lineRenderers[2].materials[0];
-            materials[0] = mat;
+            materials[0] = lineRenderers[2].materials[0];
             materials[0].SetTexture("_MainTex", allSpriteSets[colorIndex][3].texture);
             lineRenderers[2].materials = materials;
         }
@@ -731,8 +728,7 @@ public class Robot : MonoBehaviour {
             spriteRenderers[5].sprite = allSpriteSets[colorIndex][2];
             blurEffect.SetSprite((int)organ, allSpriteSets[colorIndex][2]);
             Material[] materials = new Material[1];
-            Material mat = lineRenderers[3].materials[0];
-            materials[0] = mat;
+            materials[0] = lineRenderers[3].materials[0];
             materials[0].SetTexture("_MainTex", allSpriteSets[colorIndex][3].texture);
             lineRenderers[3].materials = materials;
         }
