@@ -1884,16 +1884,16 @@ public class GameManager : MonoBehaviour
         Debug.Log(gameMode);
         if (gameMode == GameMode.CLASSIC)
         {
-            float lowestHeight = -9999;
+            float highestHeight = -9999;
             int index = 0;
             // Picks the platform with the greatest Y position and types its answer, so the regular
             // classic check clears it.
             for (int i = 0; i < questionPlatforms.Count; i++)
             {
-                if (questionPlatforms[i].transform.position.y > lowestHeight)
+                if (questionPlatforms[i].transform.position.y > highestHeight)
                 {
                     index = i;
-                    lowestHeight = questionPlatforms[i].transform.position.y;
+                    highestHeight = questionPlatforms[i].transform.position.y;
                 }
             }
             answerText.text = questionPlatforms[index].GetAnswer().ToString();
